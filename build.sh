@@ -4,6 +4,7 @@
 set -euo pipefail
 cd "$(dirname "$0")"
 dotnet build tests/QuasaLor.Tests.csproj -nologo -v q
+dotnet build example/Example.csproj -nologo -v q
 if [ "${1:-}" = test ]; then
     runner=$(find "${NUGET_PACKAGES:-$HOME/.nuget/packages}/xunit.runner.console/2.9.3/tools/net48" -name xunit.console.exe)
     export MONO_IOMAP=all

@@ -1,0 +1,116 @@
+/*
+ * Stand-in for the desktop invoicing client that QuasaLor.dll drives (the host program, which
+ * these machines lack). It has the windows, type names, Names and control paths that the
+ * plug-in's code expects (shared/client-stand-in.md) and just enough behaviour that each job
+ * reaches a real result computed from its input. Its data lives in memory and is set up by the
+ * tests or the example. Windows Forms under Mono does not forgive everything Windows does: the
+ * plug-in clicks and sets values from worker threads, so the handlers here move their work onto
+ * the UI thread.
+ */
+using System;
+using System.Collections.Generic;
+using System.Windows.Forms;
+
+namespace QuasaLor.Stubs.Client
+{
+    public class Operator
+    {
+        public string Password;
+        public string CertPassword;
+    }
+
+    public static class Client
+    {
+        /// <summary>Operators by name.</summary>
+        public static readonly Dictionary<string, Operator> Operators = new Dictionary<string, Operator>();
+        /// <summary>Whether the main window has the 商品和服务税收分类编码 menu item.</summary>
+        public static bool HasCategoryCodes = true;
+
+        /// <summary>
+        /// Raised on the UI thread each time a client window shows; the host hands the handle on
+        /// to QuasaLor.WindowShow.
+        /// </summary>
+        public static event Action<Form> WindowShown;
+
+        internal static void RaiseShown(Form form)
+        {
+            var handler = WindowShown;
+            if (handler != null)
+                handler(form);
+        }
+
+        /// <summary>Shows the login window; call on the UI thread.</summary>
+        public static Form ShowLogin()
+        {
+            var login = new Alritec.Framework.Login.LoginForm();
+            login.Show();
+            return login;
+        }
+
+        /// <summary>
+        /// Closes every client window, so that a new login can start; call on the UI thread.
+        /// </summary>
+        public static void Reset()
+        {
+            var forms = new List<Form>();
+            foreach (Form form in Application.OpenForms)
+                if (form is ClientForm)
+                    forms.Add(form);
+            foreach (var form in forms)
+                form.Dispose();
+        }
+
+        /// <summary>The client's own message box (SysMessageBox), modal.</summary>
+        public static DialogResult ShowMessage(string title, string text, IWin32Window owner = null)
+        {
+            using (var box = new Alritec.Framework.Plugin.Core.MessageDlg.SysMessageBox(title, text))
+                return box.ShowDialog(owner);
+        }
+    }
+
+    /// <summary>
+    /// Base of every client window: reports each showing and runs work on the UI thread.
+    /// </summary>
+    public class ClientForm : Form
+    {
+        public ClientForm()
+        {
+            ShowInTaskbar = false;
+            StartPosition = FormStartPosition.Manual;
+        }
+
+        protected override void OnShown(EventArgs e)
+        {
+            base.OnShown(e);
+            Client.RaiseShown(this);
+        }
+
+        /// <summary>Runs the action on the UI thread, later when called from another thread.</summary>
+        protected void OnUi(Action action)
+        {
+            if (InvokeRequired)
+                BeginInvoke(action);
+            else
+                action();
+        }
+
+        /// <summary>Adds a chain of nested panels with the given names and returns the last.</summary>
+        internal static Control Nest(Control parent, params string[] names)
+        {
+            foreach (var name in names)
+            {
+                var panel = new Panel { Name = name, Dock = DockStyle.Fill };
+                parent.Controls.Add(panel);
+                parent = panel;
+            }
+            return parent;
+        }
+
+        internal static T Add<T>(Control parent, string name, string text = "") where T : Control, new()
+        {
+            var ctrl = new T { Name = name, Text = text };
+            parent.Controls.Add(ctrl);
+            return ctrl;
+        }
+    }
+}

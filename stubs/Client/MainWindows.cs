@@ -1,0 +1,134 @@
+/*
+ * Stand-in for the invoicing client's login window and main window (see Client.cs).
+ */
+using System;
+using System.Windows.Forms;
+using QuasaLor.Stubs.Client;
+
+namespace Alritec.Framework.Login
+{
+    /// <summary>
+    /// Controls[0][0][0]"pnlLoginBody" holds cmbName, txtPwd, txtCertPassword and btnOK.
+    /// </summary>
+    public class LoginForm : ClientForm
+    {
+        readonly ComboBox cmbName;
+        readonly TextBox txtPwd, txtCertPassword;
+        int certTriesLeft = 5;
+        // A click that comes while an error box is still open is answered when it closes.
+        bool inDialog, clickedInDialog;
+
+        /// <summary>A drop-down list: a name that is not an operator leaves it unchanged.</summary>
+        class OperatorList : ComboBox
+        {
+            public override string Text
+            {
+                get { return base.Text; }
+                set
+                {
+                    int index = Items.IndexOf(value);
+                    if (index < 0)
+                        return;
+                    if (InvokeRequired)
+                        Invoke((MethodInvoker)delegate { SelectedIndex = index; });
+                    else
+                        SelectedIndex = index;
+                }
+            }
+        }
+
+        public LoginForm()
+        {
+            Name = "LoginForm";
+            Text = "系统登录";
+            var body = Nest(this, "pnlLogin", "pnlLoginMain", "pnlLoginCenter", "pnlLoginBody");
+            cmbName = new OperatorList { Name = "cmbName", DropDownStyle = ComboBoxStyle.DropDownList };
+            foreach (var name in Client.Operators.Keys)
+                cmbName.Items.Add(name);
+            body.Controls.Add(cmbName);
+            txtPwd = Add<TextBox>(body, "txtPwd");
+            txtCertPassword = Add<TextBox>(body, "txtCertPassword");
+            Add<Button>(body, "btnOK", "登录").Click += (s, e) => OnUi(() =>
+            {
+                if (inDialog)
+                    clickedInDialog = true;
+                else
+                    LogIn();
+            });
+        }
+
+        void ShowError(Form box)
+        {
+            inDialog = true;
+            using (box)
+                box.ShowDialog(this);
+            inDialog = false;
+            if (clickedInDialog)
+            {
+                clickedInDialog = false;
+                BeginInvoke((MethodInvoker)LogIn);
+            }
+        }
+
+        void LogIn()
+        {
+            Operator op;
+            if (!Client.Operators.TryGetValue(cmbName.Text, out op) || op.Password != txtPwd.Text)
+            {
+                ShowError(new Alritec.Framework.Plugin.Core.MessageDlg.SysMessageBox("错误", "操作员口令错误，请重新输入！"));
+                return;
+            }
+            if (op.CertPassword != txtCertPassword.Text)
+            {
+                ShowError(new Alritec.Framework.Plugin.Core.CertLogin(--certTriesLeft));
+                return;
+            }
+            Close();
+            new Alritec.Framework.MainForm.MDIMainForm().Show();
+        }
+    }
+}
+
+namespace Alritec.Framework.MainForm
+{
+    /// <summary>
+    /// The main window, Name "MDIMainForm", with the client's menu tree. Items whose windows the
+    /// stand-in lacks do nothing.
+    /// </summary>
+    public partial class MDIMainForm : ClientForm
+    {
+        readonly MenuStrip menu = new MenuStrip { Name = "menuStrip1" };
+
+        public MDIMainForm()
+        {
+            Name = "MDIMainForm";
+            Text = "开票软件";
+            Controls.Add(menu);
+            var codes = Item(menu.Items, "编码管理");
+            if (Client.HasCategoryCodes)
+                Item(codes.DropDownItems, "商品和服务税收分类编码", OpenCategoryCodes);
+            Item(codes.DropDownItems, "商品管理", OpenProducts);
+            var invoices = Item(menu.Items, "发票管理");
+            var fill = Item(invoices.DropDownItems, "发票填开");
+            Item(fill.DropDownItems, "增值税专用发票填开", (s, e) => OpenInvoice(0));
+            Item(fill.DropDownItems, "增值税普通发票填开", (s, e) => OpenInvoice(1));
+            Item(fill.DropDownItems, "电子增值税普通发票填开", (s, e) => OpenInvoice(4));
+            Item(fill.DropDownItems, "增值税普通发票(卷票)填开", (s, e) => OpenInvoice(5));
+            var cancel = Item(invoices.DropDownItems, "未开发票作废");
+            Item(cancel.DropDownItems, "增值税专用发票作废", (s, e) => CancelBlank(0));
+            Item(cancel.DropDownItems, "增值税普通发票作废", (s, e) => CancelBlank(1));
+            var red = Item(menu.Items, "红字发票信息表");
+            Item(red.DropDownItems, "红字增值税专用发票信息表填开", OpenRedRequest);
+            Item(red.DropDownItems, "红字增值税专用发票信息表查询导出");
+        }
+
+        static ToolStripMenuItem Item(ToolStripItemCollection items, string text, EventHandler click = null)
+        {
+            var item = new ToolStripMenuItem(text);
+            if (click != null)
+                item.Click += click;
+            items.Add(item);
+            return item;
+        }
+    }
+}
