@@ -19,7 +19,7 @@ namespace QuasaLor.Stubs.Client
         public string CertPassword;
     }
 
-    public static class Client
+    public static partial class Client
     {
         /// <summary>Operators by name.</summary>
         public static readonly Dictionary<string, Operator> Operators = new Dictionary<string, Operator>();
@@ -82,6 +82,15 @@ namespace QuasaLor.Stubs.Client
         protected override void OnShown(EventArgs e)
         {
             base.OnShown(e);
+            if (Modal)
+            {
+                // The plug-in may set DialogResult from a worker thread; a modal loop under Mono
+                // only sees that when it wakes, so wake it.
+                var timer = new Timer { Interval = 50 };
+                timer.Tick += (s, a) => { if (DialogResult != DialogResult.None) Close(); };
+                timer.Start();
+                FormClosed += (s, a) => timer.Dispose();
+            }
             Client.RaiseShown(this);
         }
 

@@ -122,6 +122,29 @@ namespace Alritec.Framework.MainForm
             Item(red.DropDownItems, "红字增值税专用发票信息表查询导出");
         }
 
+        /// <summary>
+        /// Ordinary invoices go through the volume selector; other kinds take their first volume
+        /// with invoices left. Both then ask for the number to start from.
+        /// </summary>
+        void OpenInvoice(int kind)
+        {
+            Volume volume = null;
+            if (kind == 1)
+            {
+                using (var select = new Alritec.Fwkp.Fptk.Form.JSFPJSelect(kind))
+                    if (select.ShowDialog(this) == DialogResult.OK)
+                        volume = select.Chosen;
+                if (volume == null)
+                    return;
+            }
+            else
+                volume = Client.Stock.Find(v => v.Kind == kind && v.Remaining > 0);
+            if (volume == null)
+                Client.ShowMessage("错误", "没有可用的发票，请先领购发票！", this);
+            else
+                InvoiceFormBase.Open(kind, volume, this);
+        }
+
         static ToolStripMenuItem Item(ToolStripItemCollection items, string text, EventHandler click = null)
         {
             var item = new ToolStripMenuItem(text);

@@ -1,0 +1,44 @@
+/*
+ * Stand-in client's invoice data (see Client.cs): the invoice stock and the store of issued
+ * invoices, kept in memory and set up by the tests or the example.
+ */
+using System.Collections.Generic;
+
+namespace QuasaLor.Stubs.Client
+{
+    /// <summary>A volume of blank invoices: kind (0 special, 1 ordinary, 4 electronic, 5 roll),
+    /// code (LBDM), next unused number (QSHM) and how many are left (FPZS).</summary>
+    public class Volume
+    {
+        public int Kind;
+        public string Code;
+        public int Next;
+        public int Remaining;
+
+        public string NextNumber { get { return Next.ToString("D8"); } }
+
+        /// <summary>Takes the next number, as issuing or voiding does.</summary>
+        internal void Use(int count = 1)
+        {
+            Next += count;
+            Remaining -= count;
+        }
+    }
+
+    public class IssuedInvoice
+    {
+        public int Kind;
+        public string Code, Number;
+        public string BuyerName, BuyerTaxId, Remarks;
+        /// <summary>Cells SPMC, GGXH, JLDW, DJ, SL, JE, SLV, SE of each row.</summary>
+        public List<string[]> Rows = new List<string[]>();
+        public double Amount, Tax, Total;
+        public bool Printed;
+    }
+
+    public static partial class Client
+    {
+        public static readonly List<Volume> Stock = new List<Volume>();
+        public static readonly List<IssuedInvoice> Issued = new List<IssuedInvoice>();
+    }
+}
