@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using Xunit;
 using QuasaLor.Stubs.Client;
 using System.Threading;
 using System.Windows.Forms;
@@ -82,6 +84,12 @@ namespace QuasaLor.Tests
                 Client.Operators.Clear();
                 Client.Operators[User] = new Operator { Password = Password, CertPassword = CertPassword };
                 Client.HasCategoryCodes = categoryCodes;
+                Client.Issued.Clear();
+                Client.Stock.Clear();
+                Client.Stock.Add(new Volume { Kind = 0, Code = "3200194130", Next = 1001, Remaining = 50 });
+                Client.Stock.Add(new Volume { Kind = 1, Code = "032001900104", Next = 2001, Remaining = 100 });
+                Client.Stock.Add(new Volume { Kind = 1, Code = "032001900104", Next = 5001, Remaining = 10 });
+                Client.Stock.Add(new Volume { Kind = 4, Code = "032001900211", Next = 3001, Remaining = 20 });
                 Current = session;
                 session.Plugin.Initialize(Path.GetTempPath(), NotifyAddress);
                 session.Plugin.SetIsInvoking(true);
@@ -92,10 +100,53 @@ namespace QuasaLor.Tests
             return session;
         }
 
+        /// <summary>
+        /// Waits until the client's modal windows have gone, as a user waits for a box to close
+        /// before trying again (the owner window is disabled while one is open).
+        /// </summary>
+        public static void WaitForModalsToClose()
+        {
+            for (int i = 0; i < 100 && Application.OpenForms.Cast<Form>().Any(f => f.Modal && f.Visible); i++)
+                Thread.Sleep(50);
+        }
+
+        /// <summary>Opens the invoice form of the kind through the plug-in, checking that it opened.</summary>
+        public Form Open(int kind)
+        {
+            string code = "", number = "", message;
+            Assert.Equal(0, Plugin.OpenInvoiceForm(kind, "032001900104", "2100", false, ref code, ref number, out message));
+            return Application.OpenForms.Cast<Form>().First(f => f.Handle.ToInt32() == (int)Plugin.GetInvoiceForm());
+        }
+
+        /// <summary>Opens a form from the main window's menu as a user does, confirming the number.</summary>
+        public Form OpenByMenu(string menuText)
+        {
+            var main = Application.OpenForms["MDIMainForm"];
+            var item = ((MenuStrip)main.Controls[0]).Items.Cast<ToolStripMenuItem>().SelectMany(Flatten).First(i => i.Text == menuText);
+            UiThread.Post(item.PerformClick);
+            Form confirm = null;
+            for (int i = 0; i < 100 && confirm == null; i++, Thread.Sleep(50))
+                confirm = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "StartConfirmForm");
+            UiThread.Run(() => ((Button)confirm.Controls.Find("btnOK", true)[0]).PerformClick());
+            Form form = null;
+            for (int i = 0; i < 100 && form == null; i++, Thread.Sleep(50))
+                form = Application.OpenForms.Cast<Form>().LastOrDefault(f => f is InvoiceFormBase);
+            return form;
+        }
+
+        static IEnumerable<ToolStripMenuItem> Flatten(ToolStripMenuItem item)
+        {
+            return new[] { item }.Concat(item.DropDownItems.OfType<ToolStripMenuItem>().SelectMany(Flatten));
+        }
+
+        /// <summary>Whether the host was told text, waiting up to 2 s for it.</summary>
         public bool HasEvent(string text)
         {
-            lock (Events)
-                return Events.Contains(text);
+            for (int i = 0; i < 40; i++, Thread.Sleep(50))
+                lock (Events)
+                    if (Events.Contains(text))
+                        return true;
+            return false;
         }
     }
 }

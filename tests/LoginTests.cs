@@ -12,6 +12,7 @@ namespace QuasaLor.Tests
             var session = ClientSession.Start(logIn: false);
             var plugin = session.Plugin;
             Assert.True(plugin.GetIsInvoking());
+            ClientSession.WaitForModalsToClose();
             Assert.False(plugin.IsLogined());
             Assert.Equal(0u, plugin.GetMainForm());
 
@@ -37,9 +38,11 @@ namespace QuasaLor.Tests
 
             var password = Assert.Throws<Exception>(() => plugin.Login(ClientSession.User, "wrong", "", ClientSession.CertPassword));
             Assert.Equal("操作员口令错误，请重新输入！", password.Message);
+            ClientSession.WaitForModalsToClose();
 
             var cert = Assert.Throws<Exception>(() => plugin.Login(ClientSession.User, ClientSession.Password, "", "wrong"));
             Assert.StartsWith("证书口令验证失败：证书口令错误，还可以尝试", cert.Message);
+            ClientSession.WaitForModalsToClose();
             Assert.False(plugin.IsLogined());
             Assert.Null(Application.OpenForms["MDIMainForm"]);
         }

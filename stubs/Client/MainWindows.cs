@@ -15,8 +15,6 @@ namespace Alritec.Framework.Login
         readonly ComboBox cmbName;
         readonly TextBox txtPwd, txtCertPassword;
         int certTriesLeft = 5;
-        // A click that comes while an error box is still open is answered when it closes.
-        bool inDialog, clickedInDialog;
 
         /// <summary>A drop-down list: a name that is not an operator leaves it unchanged.</summary>
         class OperatorList : ComboBox
@@ -48,26 +46,13 @@ namespace Alritec.Framework.Login
             body.Controls.Add(cmbName);
             txtPwd = Add<TextBox>(body, "txtPwd");
             txtCertPassword = Add<TextBox>(body, "txtCertPassword");
-            Add<Button>(body, "btnOK", "登录").Click += (s, e) => OnUi(() =>
-            {
-                if (inDialog)
-                    clickedInDialog = true;
-                else
-                    LogIn();
-            });
+            Add<Button>(body, "btnOK", "登录").Click += (s, e) => OnUi(LogIn);
         }
 
         void ShowError(Form box)
         {
-            inDialog = true;
             using (box)
                 box.ShowDialog(this);
-            inDialog = false;
-            if (clickedInDialog)
-            {
-                clickedInDialog = false;
-                BeginInvoke((MethodInvoker)LogIn);
-            }
         }
 
         void LogIn()
