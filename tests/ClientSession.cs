@@ -102,11 +102,11 @@ namespace QuasaLor.Tests
 
         /// <summary>
         /// Waits until the client's modal windows have gone, as a user waits for a box to close
-        /// before trying again (the owner window is disabled while one is open).
+        /// before trying again (the other windows are disabled while one is open).
         /// </summary>
         public static void WaitForModalsToClose()
         {
-            for (int i = 0; i < 100 && Application.OpenForms.Cast<Form>().Any(f => f.Modal && f.Visible); i++)
+            for (int i = 0; i < 100 && Application.OpenForms.Cast<Form>().Any(f => f.Modal || !f.Enabled); i++)
                 Thread.Sleep(50);
         }
 

@@ -57,5 +57,26 @@ namespace QuasaLor.Tests
             Assert.False(kinds.GetSupportHYFP());
             Assert.False(kinds.GetSupportJDCFP());
         }
+
+        [Fact]
+        public void FocusAndMinimiseOfTheMainWindowReachTheHost()
+        {
+            var session = ClientSession.Start();
+            var main = Application.OpenForms["MDIMainForm"];
+            UiThread.Run(() => main.Activate());
+            using (var other = System.Diagnostics.Process.Start("xmessage", "-name other another program"))
+            {
+                System.Threading.Thread.Sleep(1000);
+                System.Diagnostics.Process.Start("xdotool", "search --classname other windowactivate").WaitForExit();
+                Assert.True(session.HasEvent("104:"));
+                UiThread.Run(() => main.Activate());
+                Assert.True(session.HasEvent("103:"));
+                other.Kill();
+            }
+            UiThread.Run(() => main.WindowState = FormWindowState.Minimized);
+            Assert.True(session.HasEvent("105:"));
+            UiThread.Run(() => main.WindowState = FormWindowState.Normal);
+            Assert.True(session.HasEvent("106:"));
+        }
     }
 }

@@ -130,6 +130,23 @@ namespace Alritec.Framework.MainForm
                 InvoiceFormBase.Open(kind, volume, this);
         }
 
+        // Under Mono a window coming back from the task bar changes no size, so SizeChanged, which
+        // tells a restore on Windows, is raised here when it is activated again.
+        FormWindowState lastState;
+
+        protected override void OnSizeChanged(EventArgs e)
+        {
+            lastState = WindowState;
+            base.OnSizeChanged(e);
+        }
+
+        protected override void OnActivated(EventArgs e)
+        {
+            if (lastState == FormWindowState.Minimized && WindowState != FormWindowState.Minimized)
+                OnSizeChanged(e);
+            base.OnActivated(e);
+        }
+
         static ToolStripMenuItem Item(ToolStripItemCollection items, string text, EventHandler click = null)
         {
             var item = new ToolStripMenuItem(text);
