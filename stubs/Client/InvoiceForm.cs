@@ -1,12 +1,10 @@
 /*
  * Stand-in client's invoice form (see Client.cs). Controls[0] is the loader "xmlComponentLoader"
- * with toolStrip3 and panel2 → panel1, which holds the header fields, the totals and DataGrid1.
- * Each row's amount and tax and the totals are computed from what is typed: amount = price ×
- * quantity (or the amount typed, from which a missing price or quantity follows), tax = amount ×
- * rate; with 价格 on, typed figures include tax and the tax is split out of them.
+ * with toolStrip3 and panel2 → panel1, which holds the header fields, the totals and the item grid
+ * DataGrid1 (ItemGrid.cs). Issuing stores the invoice and opens the print window (the electronic
+ * invoice view for kind 4), then asks for the next number.
  */
 using System;
-using System.Globalization;
 using System.Windows.Forms;
 
 namespace QuasaLor.Stubs.Client
@@ -27,18 +25,6 @@ namespace QuasaLor.Stubs.Client
         }
     }
 
-    /// <summary>
-    /// A grid cell without an editing control: the plug-in sets Value between BeginEdit and
-    /// EndEdit, and under Mono an editing control would write its old text back over it.
-    /// </summary>
-    public class PlainCell : DataGridViewTextBoxCell
-    {
-        public override Type EditType
-        {
-            get { return null; }
-        }
-    }
-
     /// <summary>The form's loader control; GetControlByName gives the manual import item.</summary>
     public class XmlComponentLoader : Panel
     {
@@ -52,20 +38,16 @@ namespace QuasaLor.Stubs.Client
 
     public partial class InvoiceFormBase : ClientForm
     {
-        public static readonly string[] Rates = { "13%", "9%", "6%", "5%", "3%", "1%", "0%", "免税", "不征税", "减按1.5%计算" };
-        internal static readonly string[] Columns = { "SPMC", "GGXH", "JLDW", "DJ", "SL", "JE", "SLV", "SE" };
-
         public readonly int Kind;
         protected Volume Volume;
         protected readonly XmlComponentLoader Loader = new XmlComponentLoader { Name = "xmlComponentLoader", Dock = DockStyle.Fill };
         protected readonly ToolStrip Tools = new ToolStrip { Name = "toolStrip3" };
         protected readonly Panel Header;
-        protected readonly DataGridView Grid;
-        protected readonly ComboBox RateList = new ComboBox { Name = "SLCB", DropDownStyle = ComboBoxStyle.DropDownList };
-        protected readonly ComboBox NameEditor = new ComboBox { Name = "SPMCBT" };
+        public readonly ItemGrid Grid;
         protected readonly ToolStripButton PriceButton, BalanceButton;
         protected readonly Label CodeLabel, NumberLabel, TotalLabel, TaxLabel;
-        bool computing;
+        /// <summary>The list's grid when the items are in a list, else null.</summary>
+        ItemGrid list;
 
         protected InvoiceFormBase(int kind, Volume volume)
         {
@@ -76,40 +58,28 @@ namespace QuasaLor.Stubs.Client
             Header = (Panel)Nest(Loader, "panel2", "panel1");
             CodeLabel = Add<Label>(Header, "lab_fpdm");
             NumberLabel = Add<Label>(Header, "lab_fphm");
-            foreach (var name in new[] { "com_gfmc", "com_gfsbh", "com_gfdzdh", "com_gfzh", "com_xfzh", "txt_bz", "com_skr", "com_fhr" })
+            foreach (var name in new[] { "com_gfmc", "com_gfsbh", "com_gfdzdh", "com_gfzh", "com_xfzh", "txt_bz", "com_skr", "com_fhr", "lab_xfdzdh" })
                 Add<UiTextBox>(Header, name);
-            Add<UiTextBox>(Header, "lab_xfdzdh");
             TotalLabel = Add<Label>(Header, "lab_hj_jshj");
             TaxLabel = Add<Label>(Header, "lab_hj_se");
-            Grid = new DataGridView { Name = "DataGrid1", AllowUserToAddRows = false };
-            foreach (var column in Columns)
-                Grid.Columns.Add(new DataGridViewColumn(new PlainCell()) { Name = column, HeaderText = column });
-            Header.Controls.Add(Grid);
-            RateList.Items.AddRange(Rates);
-            RateList.SelectedIndexChanged += (s, e) =>
-            {
-                if (Grid.CurrentCell != null && Grid.CurrentCell.OwningColumn.Name == "SLV" && RateList.SelectedItem != null)
-                    Grid.CurrentCell.Value = RateList.SelectedItem.ToString();
-            };
-            Grid.Controls.Add(RateList);
-            Grid.Controls.Add(NameEditor);
-            Grid.CellValueChanged += (s, e) => { if (e.RowIndex >= 0) Compute(e.RowIndex, Grid.Columns[e.ColumnIndex].Name); };
-            Grid.RowsRemoved += (s, e) => ShowTotals();
-
-            BalanceButton = new ToolStripButton("差额");
-            BalanceButton.Click += OnBalance;
             PriceButton = new ToolStripButton("价格") { CheckOnClick = true };
-            PriceButton.CheckedChanged += (s, e) => ConvertPrices();
+            Grid = new ItemGrid("DataGrid1", () => PriceButton.Checked, kind == 5 ? "3%" : "13%");
+            Grid.TotalsChanged += ShowTotals;
+            Header.Controls.Add(Grid);
+
+            BalanceButton = new ToolStripButton("差额", null, OnBalance) { Visible = kind != 5 };
+            PriceButton.CheckedChanged += (s, e) => Grid.ConvertPrices();
             Tools.Items.Add(BalanceButton);
             Tools.Items.Add(PriceButton);
             Tool("清单", OnList);
-            Tool("增行", (s, e) => AddRow());
-            Tool("减行", (s, e) => DeleteRow());
-            Tool("折扣", OnDiscount);
+            Tool("增行", (s, e) => OnAddRow());
+            Tool("减行", (s, e) => Grid.DeleteRow());
+            Tool("折扣", (s, e) => Discount(Grid));
             Tools.Items.Add(new ToolStripButton("红字", null, OnRed));
             Tool("打印", (s, e) => Issue()).Name = "tool_print";
             Loader.ManualImport = new ToolStripMenuItem("导入", null, OnManualImport) { Name = "tool_manualImport" };
             ShowNumber();
+            ShowTotals();
             FormClosing += OnClosingForm;
         }
 
@@ -147,129 +117,91 @@ namespace QuasaLor.Stubs.Client
             NumberLabel.Text = Volume.NextNumber;
         }
 
-        protected string Cell(int row, string column)
-        {
-            return Convert.ToString(Grid.Rows[row].Cells[column].Value);
-        }
-
-        protected static double? Number(string text)
-        {
-            double value;
-            return double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out value) ? value : (double?)null;
-        }
-
-        protected static string Money(double value)
-        {
-            return Math.Round(value, 2, MidpointRounding.AwayFromZero).ToString("0.00", CultureInfo.InvariantCulture);
-        }
-
-        internal static double RateOf(string text)
-        {
-            if (text == "减按1.5%计算")
-                return 0.015;
-            return (Number((text ?? string.Empty).TrimEnd('%')) ?? 0) / 100;
-        }
-
-        protected void Set(int row, string column, object value)
-        {
-            Grid.Rows[row].Cells[column].Value = value;
-        }
-
-        /// <summary>Works out the row after a typed change, then the totals.</summary>
-        void Compute(int row, string changed)
-        {
-            if (computing)
-                return;
-            computing = true;
-            try
-            {
-                double? price = Number(Cell(row, "DJ")), quantity = Number(Cell(row, "SL")), amount = Number(Cell(row, "JE"));
-                if ((changed == "DJ" || changed == "SL") && price.HasValue && quantity.HasValue)
-                {
-                    amount = price * quantity;
-                    Set(row, "JE", Money(amount.Value));
-                }
-                else if (changed == "JE" && amount.HasValue)
-                {
-                    if (price.HasValue && !quantity.HasValue && price != 0)
-                        Set(row, "SL", (amount / price).Value.ToString("0.########", CultureInfo.InvariantCulture));
-                    else if (quantity.HasValue && !price.HasValue && quantity != 0)
-                        Set(row, "DJ", (amount / quantity).Value.ToString("0.########", CultureInfo.InvariantCulture));
-                }
-                SetTax(row);
-            }
-            finally
-            {
-                computing = false;
-            }
-            ShowTotals();
-        }
-
-        protected virtual void SetTax(int row)
-        {
-            var amount = Number(Cell(row, "JE"));
-            var rate = RateOf(Cell(row, "SLV"));
-            if (amount.HasValue)
-                Set(row, "SE", Money(PriceButton.Checked ? amount.Value * rate / (1 + rate) : amount.Value * rate));
-        }
-
-        /// <summary>Turning 价格 on or off restates every row with or without its tax.</summary>
-        void ConvertPrices()
-        {
-            computing = true;
-            try
-            {
-                for (int row = 0; row < Grid.Rows.Count; row++)
-                {
-                    double? amount = Number(Cell(row, "JE")), tax = Number(Cell(row, "SE")), quantity = Number(Cell(row, "SL"));
-                    if (!amount.HasValue || !tax.HasValue)
-                        continue;
-                    amount = PriceButton.Checked ? amount + tax : amount - tax;
-                    Set(row, "JE", Money(amount.Value));
-                    if (quantity.HasValue && quantity != 0)
-                        Set(row, "DJ", (amount / quantity).Value.ToString("0.########", CultureInfo.InvariantCulture));
-                    SetTax(row);
-                }
-            }
-            finally
-            {
-                computing = false;
-            }
-            ShowTotals();
-        }
-
-        /// <summary>Amount without tax and tax of the whole invoice.</summary>
-        public void Totals(out double amount, out double tax)
-        {
-            amount = 0;
-            tax = 0;
-            for (int row = 0; row < Grid.Rows.Count; row++)
-            {
-                amount += Number(Cell(row, "JE")) ?? 0;
-                tax += Number(Cell(row, "SE")) ?? 0;
-            }
-            if (PriceButton.Checked)
-                amount -= tax;
-        }
-
-        protected void ShowTotals()
+        void ShowTotals()
         {
             double amount, tax;
-            Totals(out amount, out tax);
-            TotalLabel.Text = "￥" + Money(amount + tax);
-            TaxLabel.Text = "￥" + Money(tax);
+            Grid.Totals(out amount, out tax);
+            TotalLabel.Text = "￥" + ItemGrid.Money(amount + tax);
+            TaxLabel.Text = "￥" + ItemGrid.Money(tax);
         }
 
-        protected virtual void AddRow()
+        /// <summary>Under balance levy a row comes through the deduction window.</summary>
+        void OnAddRow()
         {
-            Grid.Rows.Add();
-            Grid.Rows[Grid.Rows.Count - 1].Cells["SLV"].Value = Kind == 5 ? "3%" : "13%";
+            if (BalanceButton.Checked && !BalanceButton.Enabled)
+                OpenDeduction();
+            else
+                Grid.AddRow();
         }
 
-        protected virtual void DeleteRow()
+        /// <summary>差额 on: asks for the deduction and leaves one row for the item. Off: normal levy.</summary>
+        void OnBalance(object sender, EventArgs e)
         {
-            if (Grid.CurrentRow != null)
-                Grid.Rows.RemoveAt(Grid.CurrentRow.Index);
+            if (!BalanceButton.Checked)
+            {
+                OpenDeduction();
+                return;
+            }
+            BalanceButton.Checked = false;
+            Grid.Deduction = null;
+            Grid.Rows.Clear();
+        }
+
+        void OpenDeduction()
+        {
+            using (var deduction = new Alritec.Fwkp.Fptk.Common.Forms.ChaE_Tax())
+            {
+                if (deduction.ShowDialog(this) != DialogResult.OK)
+                    return;
+                BalanceButton.Checked = true;
+                Grid.Deduction = deduction.Deduction;
+                Grid.Rows.Clear();
+                Grid.AddRow();
+            }
+        }
+
+        internal void Discount(ItemGrid grid)
+        {
+            if (grid.CurrentRow == null)
+                return;
+            using (var discount = new Alritec.Fwkp.Fptk.Common.Forms.ZheKou(grid))
+                discount.ShowDialog(this);
+        }
+
+        void OnList(object sender, EventArgs e)
+        {
+            using (var window = new Alritec.Fwkp.Fptk.Form.QingDanTianKai(this, () => PriceButton.Checked))
+            {
+                if (window.ShowDialog(this) != DialogResult.OK)
+                    return;
+                list = window.Grid;
+                Grid.ShowList(list);
+            }
+        }
+
+        /// <summary>Loads Client.ImportFile (see Client.cs) and turns 价格 off.</summary>
+        void OnManualImport(object sender, EventArgs e)
+        {
+            using (var import = new Alritec.Fwkp.Fptk.Form.ManualImport())
+            {
+                if (import.ShowDialog(this) != DialogResult.OK)
+                    return;
+                PriceButton.Checked = false;
+                var lines = System.IO.File.ReadAllLines(Client.ImportFile);
+                var buyer = (lines[0] + "|").Split('|');
+                Header.Controls["com_gfmc"].Text = buyer[0] == "" ? "_" : buyer[0];
+                Header.Controls["com_gfsbh"].Text = buyer[1] == "" ? "10000000000000000" : buyer[1];
+                Grid.Rows.Clear();
+                for (int i = 1; i < lines.Length; i++)
+                {
+                    var f = (lines[i] + "||||||").Split('|');
+                    Grid.AddRow();
+                    int row = Grid.Rows.Count - 1;
+                    for (int c = 0; c < 7; c++)
+                        if (f[c] != "")
+                            Grid.Set(row, new[] { "SPMC", "GGXH", "JLDW", "DJ", "SL", "JE", "SLV" }[c], f[c]);
+                }
+            }
         }
 
         /// <summary>Issues the invoice into the store, then the print window, then the next number.</summary>
@@ -280,10 +212,11 @@ namespace QuasaLor.Stubs.Client
                 Client.ShowMessage("错误", "发票明细不能为空，不能开具发票！", this);
                 return;
             }
-            var invoice = new IssuedInvoice { Kind = Kind, Code = CodeLabel.Text, Number = NumberLabel.Text, BuyerName = Header.Controls["com_gfmc"].Text, BuyerTaxId = Header.Controls["com_gfsbh"].Text, Remarks = Header.Controls["txt_bz"].Text };
-            for (int row = 0; row < Grid.Rows.Count; row++)
-                invoice.Rows.Add(Array.ConvertAll(Columns, column => Cell(row, column)));
-            Totals(out invoice.Amount, out invoice.Tax);
+            var invoice = new IssuedInvoice { Kind = Kind, Code = CodeLabel.Text, Number = NumberLabel.Text, BuyerName = Header.Controls["com_gfmc"].Text, BuyerTaxId = Header.Controls["com_gfsbh"].Text, Remarks = Header.Controls["txt_bz"].Text, Deduction = Grid.Deduction };
+            var rows = list ?? Grid;
+            for (int row = 0; row < rows.Rows.Count; row++)
+                invoice.Rows.Add(Array.ConvertAll(ItemGrid.Columns, column => rows.Cell(row, column)));
+            Grid.Totals(out invoice.Amount, out invoice.Tax);
             invoice.Total = Math.Round(invoice.Amount + invoice.Tax, 2);
             Client.Issued.Add(invoice);
             Volume.Use();
@@ -305,11 +238,13 @@ namespace QuasaLor.Stubs.Client
         protected void Reset()
         {
             Grid.Rows.Clear();
+            list = null;
             foreach (Control field in Header.Controls)
                 if (field is TextBox)
                     field.Text = string.Empty;
-            if (PriceButton.Checked)
-                PriceButton.Checked = false;
+            PriceButton.Checked = false;
+            BalanceButton.Checked = false;
+            Grid.Deduction = null;
             ShowNumber();
             ShowTotals();
         }

@@ -12,10 +12,6 @@ namespace QuasaLor.Stubs.Client
 {
     public partial class InvoiceFormBase
     {
-        void OnBalance(object sender, System.EventArgs e) { }
-        void OnList(object sender, System.EventArgs e) { }
-        void OnDiscount(object sender, System.EventArgs e) { }
         void OnRed(object sender, System.EventArgs e) { }
-        void OnManualImport(object sender, System.EventArgs e) { }
     }
 }

@@ -33,11 +33,27 @@ namespace QuasaLor.Stubs.Client
         /// <summary>Cells SPMC, GGXH, JLDW, DJ, SL, JE, SLV, SE of each row.</summary>
         public List<string[]> Rows = new List<string[]>();
         public double Amount, Tax, Total;
+        /// <summary>The deduction when issued under balance levy, else null.</summary>
+        public double? Deduction;
         public bool Printed;
+    }
+
+    /// <summary>A product of the library (BM code, MC name, SPFL category code, YHZC preference
+    /// flag, YHZCMC policy name).</summary>
+    public class Product
+    {
+        public string BM, MC, JM, SPSM, GGXH, JLDW, SPFL, YHZCMC, SLV, DJ;
+        public bool YHZC, HSJBZ;
     }
 
     public static partial class Client
     {
+        public static readonly List<Product> Products = new List<Product>();
+        /// <summary>
+        /// The document the manual import window loads: a first line "buyer name|buyer tax id"
+        /// (either may be empty), then one line per item "name|spec|unit|price|quantity|amount|rate".
+        /// </summary>
+        public static string ImportFile = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "quasalor-import.txt");
         public static readonly List<Volume> Stock = new List<Volume>();
         public static readonly List<IssuedInvoice> Issued = new List<IssuedInvoice>();
     }
