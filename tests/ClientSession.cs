@@ -90,6 +90,8 @@ namespace QuasaLor.Tests
                 Client.Stock.Add(new Volume { Kind = 1, Code = "032001900104", Next = 2001, Remaining = 100 });
                 Client.Stock.Add(new Volume { Kind = 1, Code = "032001900104", Next = 5001, Remaining = 10 });
                 Client.Stock.Add(new Volume { Kind = 4, Code = "032001900211", Next = 3001, Remaining = 20 });
+                Client.Stock.Add(new Volume { Kind = 5, Code = "032001900305", Next = 4001, Remaining = 20 });
+                Client.Products.Clear();
                 Current = session;
                 session.Plugin.Initialize(Path.GetTempPath(), NotifyAddress);
                 session.Plugin.SetIsInvoking(true);

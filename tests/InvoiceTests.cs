@@ -8,7 +8,7 @@ namespace QuasaLor.Tests
 {
     public class InvoiceTests
     {
-        static ICommodityItem Line(IInvoiceInfo invoice, string name, string price, string quantity, string amount, string rate, int jsfs)
+        internal static ICommodityItem Line(IInvoiceInfo invoice, string name, string price, string quantity, string amount, string rate, int jsfs)
         {
             var item = invoice.GetCommoditys().Add();
             item.SetSPMC(name);
@@ -22,13 +22,13 @@ namespace QuasaLor.Tests
             return item;
         }
 
-        static string Cell(Form form, int row, string column)
+        internal static string Cell(Form form, int row, string column)
         {
             var grid = (DataGridView)form.Controls.Find("DataGrid1", true)[0];
-            return (string)grid.Rows[row].Cells[column].Value;
+            return System.Convert.ToString(grid.Rows[row].Cells[column].Value);
         }
 
-        static string Field(Form form, string name)
+        internal static string Field(Form form, string name)
         {
             return form.Controls.Find(name, true)[0].Text;
         }

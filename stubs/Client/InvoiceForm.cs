@@ -46,8 +46,8 @@ namespace QuasaLor.Stubs.Client
         public readonly ItemGrid Grid;
         protected readonly ToolStripButton PriceButton, BalanceButton;
         protected readonly Label CodeLabel, NumberLabel, TotalLabel, TaxLabel;
-        /// <summary>The list's grid when the items are in a list, else null.</summary>
-        ItemGrid list;
+        /// <summary>The list's rows when the items are in a list, else null.</summary>
+        System.Collections.Generic.List<string[]> list;
 
         protected InvoiceFormBase(int kind, Volume volume)
         {
@@ -174,8 +174,8 @@ namespace QuasaLor.Stubs.Client
             {
                 if (window.ShowDialog(this) != DialogResult.OK)
                     return;
-                list = window.Grid;
-                Grid.ShowList(list);
+                list = window.Grid.RowValues();
+                Grid.ShowList(window.Grid);
             }
         }
 
@@ -213,9 +213,7 @@ namespace QuasaLor.Stubs.Client
                 return;
             }
             var invoice = new IssuedInvoice { Kind = Kind, Code = CodeLabel.Text, Number = NumberLabel.Text, BuyerName = Header.Controls["com_gfmc"].Text, BuyerTaxId = Header.Controls["com_gfsbh"].Text, Remarks = Header.Controls["txt_bz"].Text, Deduction = Grid.Deduction };
-            var rows = list ?? Grid;
-            for (int row = 0; row < rows.Rows.Count; row++)
-                invoice.Rows.Add(Array.ConvertAll(ItemGrid.Columns, column => rows.Cell(row, column)));
+            invoice.Rows = list ?? Grid.RowValues();
             Grid.Totals(out invoice.Amount, out invoice.Tax);
             invoice.Total = Math.Round(invoice.Amount + invoice.Tax, 2);
             Client.Issued.Add(invoice);

@@ -71,6 +71,12 @@ namespace QuasaLor.Stubs.Client
             return Convert.ToString(Rows[row].Cells[column].Value);
         }
 
+        /// <summary>The cells of every row, in column order.</summary>
+        public System.Collections.Generic.List<string[]> RowValues()
+        {
+            return Enumerable.Range(0, Rows.Count).Select(row => Array.ConvertAll(Columns, column => Cell(row, column))).ToList();
+        }
+
         public void Set(int row, string column, object value)
         {
             Rows[row].Cells[column].Value = value;

@@ -31,7 +31,7 @@ namespace QuasaLor.Stubs.Client
         public string Code, Number;
         public string BuyerName, BuyerTaxId, Remarks;
         /// <summary>Cells SPMC, GGXH, JLDW, DJ, SL, JE, SLV, SE of each row.</summary>
-        public List<string[]> Rows = new List<string[]>();
+        public List<string[]> Rows;
         public double Amount, Tax, Total;
         /// <summary>The deduction when issued under balance levy, else null.</summary>
         public double? Deduction;
