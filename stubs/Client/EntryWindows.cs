@@ -52,8 +52,8 @@ namespace Alritec.Fwkp.Fptk.Common.Forms
         {
             var group = new GroupBox { Name = "groupBox1" };
             Controls.Add(group);
-            var kce = Add<TextBox>(group, "tb_Kce");
-            Add<Button>(group, "btn_Confirm", "确认").Click += (s, e) =>
+            var kce = Add<UiTextBox>(group, "tb_Kce");
+            Add<Button>(group, "btn_Confirm", "确认").Click += (s, e) => OnUi(() =>
             {
                 var value = ItemGrid.Number(kce.Text);
                 if (value.HasValue && value > 0)
@@ -63,7 +63,7 @@ namespace Alritec.Fwkp.Fptk.Common.Forms
                 }
                 else
                     MessageBox.Show("扣除额必须是大于零的数字！", "提示");
-            };
+            });
             Add<Button>(group, "btn_Cencel", "取消").DialogResult = DialogResult.Cancel;
         }
     }
@@ -138,7 +138,7 @@ namespace Alritec.Fwkp.Bmgl.Forms
             {
                 if (e.RowIndex < 0)
                     return;
-                caller.CurrentRow.Cells[caller.Columns.Contains("SPMC") ? "SPMC" : "MC"].Value = grid.Rows[e.RowIndex].Cells["MC"].Value;
+                caller.CurrentRow.Cells[0].Value = grid.Rows[e.RowIndex].Cells["MC"].Value;
                 DialogResult = DialogResult.OK;
             };
         }

@@ -143,7 +143,7 @@ namespace QuasaLor.Stubs.Client
                 return;
             }
             BalanceButton.Checked = false;
-            Grid.Deduction = null;
+            Grid.SetDeduction(null);
             Grid.Rows.Clear();
         }
 
@@ -154,7 +154,7 @@ namespace QuasaLor.Stubs.Client
                 if (deduction.ShowDialog(this) != DialogResult.OK)
                     return;
                 BalanceButton.Checked = true;
-                Grid.Deduction = deduction.Deduction;
+                Grid.SetDeduction(deduction.Deduction);
                 Grid.Rows.Clear();
                 Grid.AddRow();
             }
@@ -216,6 +216,12 @@ namespace QuasaLor.Stubs.Client
             invoice.Rows = list ?? Grid.RowValues();
             Grid.Totals(out invoice.Amount, out invoice.Tax);
             invoice.Total = Math.Round(invoice.Amount + invoice.Tax, 2);
+            invoice.TaxIncluded = PriceButton.Checked;
+            if (Red != null)
+            {
+                invoice.Blue = Red;
+                Red.Reversed = true;
+            }
             Client.Issued.Add(invoice);
             Volume.Use();
             if (Kind == 4)
@@ -242,7 +248,11 @@ namespace QuasaLor.Stubs.Client
                     field.Text = string.Empty;
             PriceButton.Checked = false;
             BalanceButton.Checked = false;
-            Grid.Deduction = null;
+            Grid.SetDeduction(null);
+            Red = null;
+            BalanceButton.Enabled = true;
+            foreach (var name in BuyerFields)
+                Header.Controls[name].Enabled = true;
             ShowNumber();
             ShowTotals();
         }

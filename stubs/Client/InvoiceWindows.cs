@@ -7,12 +7,23 @@ using QuasaLor.Stubs.Client;
 
 namespace Alritec.Fwkp.Fptk.Form
 {
-    /// <summary>Kind 0 (Name 开具增值税专用发票) and kind 1 (开具增值税普通发票).</summary>
+    /// <summary>
+    /// Kind 0 (Name 开具增值税专用发票) and kind 1 (开具增值税普通发票). On special invoices the
+    /// private tool_zjkj item of the 红字 menu opens the red wizard HZFPTK.
+    /// </summary>
     public class InvoiceForm_ZZS : InvoiceFormBase
     {
+        private ToolStripMenuItem tool_zjkj;
+
         public InvoiceForm_ZZS(int kind, Volume volume) : base(kind, volume)
         {
             Name = kind == 0 ? "开具增值税专用发票" : "开具增值税普通发票";
+            if (kind != 0)
+                return;
+            tool_zjkj = new ToolStripMenuItem("直接开具", null, (s, e) => OpenRedWizard(new HZFPTK()));
+            var menu = new ToolStripDropDownButton("红字发票");
+            menu.DropDownItems.Add(tool_zjkj);
+            Tools.Items.Add(menu);
         }
     }
 

@@ -35,17 +35,19 @@ namespace QuasaLor.Stubs.Client
         readonly Func<bool> taxIncluded;
         readonly string defaultRate;
         /// <summary>The deduction under balance levy, else null.</summary>
-        public double? Deduction;
+        public double? Deduction { get; private set; }
         public event Action TotalsChanged;
         bool computing;
+        /// <summary>The name editor; a double-click opens the product selector.</summary>
+        public readonly ComboBox NameEditor = new ComboBox { Name = "SPMCBT" };
 
-        public ItemGrid(string name, Func<bool> taxIncluded, string defaultRate)
+        public ItemGrid(string name, Func<bool> taxIncluded, string defaultRate, string[] columns = null)
         {
             Name = name;
             this.taxIncluded = taxIncluded;
             this.defaultRate = defaultRate;
             AllowUserToAddRows = false;
-            foreach (var column in Columns)
+            foreach (var column in columns ?? Columns)
                 base.Columns.Add(new DataGridViewColumn(new PlainCell()) { Name = column, HeaderText = column });
             var rateList = new ComboBox { Name = "SLCB", DropDownStyle = ComboBoxStyle.DropDownList };
             rateList.Items.AddRange(Rates);
@@ -54,16 +56,31 @@ namespace QuasaLor.Stubs.Client
                 if (CurrentCell != null && CurrentCell.OwningColumn.Name == "SLV" && rateList.SelectedItem != null)
                     CurrentCell.Value = rateList.SelectedItem.ToString();
             };
-            var nameEditor = new ComboBox { Name = "SPMCBT" };
-            nameEditor.MouseDoubleClick += (s, e) =>
+            NameEditor.MouseDoubleClick += (s, e) => SelectProduct();
+            NameEditor.TextChanged += (s, e) =>
             {
-                using (var select = new Alritec.Fwkp.Bmgl.Forms.BMSPSelect(this))
-                    select.ShowDialog(FindForm());
+                if (CurrentCell != null && CurrentCell.ColumnIndex == 0)
+                    CurrentCell.Value = NameEditor.Text;
             };
             Controls.Add(rateList);
-            Controls.Add(nameEditor);
+            Controls.Add(NameEditor);
             CellValueChanged += (s, e) => { if (e.RowIndex >= 0) Compute(e.RowIndex, base.Columns[e.ColumnIndex].Name); };
             RowsRemoved += (s, e) => ShowTotals();
+        }
+
+        internal void SelectProduct()
+        {
+            using (var select = new Alritec.Fwkp.Bmgl.Forms.BMSPSelect(this))
+                select.ShowDialog(FindForm());
+        }
+
+        /// <summary>Balance levy with this deduction (null: normal levy); the taxes follow.</summary>
+        public void SetDeduction(double? deduction)
+        {
+            Deduction = deduction;
+            for (int row = 0; row < Rows.Count; row++)
+                SetTax(row);
+            ShowTotals();
         }
 
         public string Cell(int row, string column)
@@ -135,7 +152,8 @@ namespace QuasaLor.Stubs.Client
             if (!amount.HasValue || ListRow.Equals(Rows[row].Tag))
                 return;
             var rate = RateOf(Cell(row, "SLV"));
-            var taxable = amount.Value - (Rows[row].Tag == null ? Deduction ?? 0 : 0);
+            // A red (negative) amount is reduced towards zero by the deduction too.
+            var taxable = amount.Value - (Rows[row].Tag == null ? Math.Sign(amount.Value) * Math.Abs(Deduction ?? 0) : 0);
             Set(row, "SE", Money(taxIncluded() ? taxable * rate / (1 + rate) : taxable * rate));
         }
 

@@ -147,6 +147,12 @@ namespace Alritec.Framework.MainForm
             base.OnActivated(e);
         }
 
+        void OpenRedRequest(object sender, EventArgs e)
+        {
+            using (var select = new Alritec.Fwkp.Hzfp.Form.SqdInfoSelect())
+                select.ShowDialog(this);
+        }
+
         static ToolStripMenuItem Item(ToolStripItemCollection items, string text, EventHandler click = null)
         {
             var item = new ToolStripMenuItem(text);

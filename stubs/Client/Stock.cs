@@ -35,7 +35,11 @@ namespace QuasaLor.Stubs.Client
         public double Amount, Tax, Total;
         /// <summary>The deduction when issued under balance levy, else null.</summary>
         public double? Deduction;
-        public bool Printed;
+        public bool Printed, TaxIncluded;
+        /// <summary>For a red invoice, the blue one it reverses.</summary>
+        public IssuedInvoice Blue;
+        /// <summary>Whether a red invoice has reversed this one.</summary>
+        public bool Reversed;
     }
 
     /// <summary>A product of the library (BM code, MC name, SPFL category code, YHZC preference
