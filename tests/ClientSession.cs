@@ -78,9 +78,11 @@ namespace QuasaLor.Tests
         public static ClientSession Start(bool logIn = true, bool categoryCodes = true)
         {
             var session = new ClientSession();
+            UiThread.Run(Client.Reset);
+            for (int i = 0; i < 100 && Application.OpenForms.Cast<Form>().Any(f => f is ClientForm || f.Modal); i++)
+                Thread.Sleep(50);
             UiThread.Run(() =>
             {
-                Client.Reset();
                 Client.Operators.Clear();
                 Client.Operators[User] = new Operator { Password = Password, CertPassword = CertPassword };
                 Client.HasCategoryCodes = categoryCodes;

@@ -9,6 +9,7 @@
  */
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows.Forms;
 
 namespace QuasaLor.Stubs.Client
@@ -47,17 +48,28 @@ namespace QuasaLor.Stubs.Client
             return login;
         }
 
+        static Control resetAnchor;
+
         /// <summary>
-        /// Closes every client window, so that a new login can start; call on the UI thread.
+        /// Closes every client window and message box, so that a new login can start; call on
+        /// the UI thread. Modal windows are closed first and the rest only once their loops have
+        /// ended, so that no handler goes on over a disposed window.
         /// </summary>
         public static void Reset()
         {
-            var forms = new List<Form>();
-            foreach (Form form in Application.OpenForms)
-                if (form is ClientForm)
-                    forms.Add(form);
-            foreach (var form in forms)
-                form.Dispose();
+            if (resetAnchor == null)
+            {
+                resetAnchor = new Control();
+                resetAnchor.CreateControl();
+            }
+            var forms = Application.OpenForms.Cast<Form>().Where(f => f is ClientForm || f.Modal).ToList();
+            var modal = forms.Where(f => f.Modal).ToList();
+            foreach (var form in modal)
+                form.Close();
+            if (modal.Count > 0)
+                resetAnchor.BeginInvoke((MethodInvoker)Reset);
+            else
+                forms.ForEach(f => f.Dispose());
         }
 
         /// <summary>The client's own message box (SysMessageBox), modal.</summary>
@@ -92,6 +104,15 @@ namespace QuasaLor.Stubs.Client
                 FormClosed += (s, a) => timer.Dispose();
             }
             Client.RaiseShown(this);
+        }
+
+        /// <summary>
+        /// Shows a window modally over this one: true when it was answered OK and this window is
+        /// still there to go on with (a host may close everything meanwhile).
+        /// </summary>
+        protected internal bool Ask(Form dialog)
+        {
+            return dialog.ShowDialog(this) == DialogResult.OK && !IsDisposed;
         }
 
         /// <summary>Runs the action on the UI thread, later when called from another thread.</summary>

@@ -151,7 +151,7 @@ namespace QuasaLor.Stubs.Client
         {
             using (var deduction = new Alritec.Fwkp.Fptk.Common.Forms.ChaE_Tax())
             {
-                if (deduction.ShowDialog(this) != DialogResult.OK)
+                if (!Ask(deduction))
                     return;
                 BalanceButton.Checked = true;
                 Grid.SetDeduction(deduction.Deduction);
@@ -172,7 +172,7 @@ namespace QuasaLor.Stubs.Client
         {
             using (var window = new Alritec.Fwkp.Fptk.Form.QingDanTianKai(this, () => PriceButton.Checked))
             {
-                if (window.ShowDialog(this) != DialogResult.OK)
+                if (!Ask(window))
                     return;
                 list = window.Grid.RowValues();
                 Grid.ShowList(window.Grid);
@@ -184,7 +184,7 @@ namespace QuasaLor.Stubs.Client
         {
             using (var import = new Alritec.Fwkp.Fptk.Form.ManualImport())
             {
-                if (import.ShowDialog(this) != DialogResult.OK)
+                if (!Ask(import))
                     return;
                 PriceButton.Checked = false;
                 var lines = System.IO.File.ReadAllLines(Client.ImportFile);
@@ -234,7 +234,7 @@ namespace QuasaLor.Stubs.Client
                 using (var print = new Alritec.Fwkp.Print.PrintSetUp())
                     invoice.Printed = print.ShowDialog(this) == DialogResult.OK;
             }
-            if (Volume.Remaining > 0 && StartConfirm(Volume, this))
+            if (!IsDisposed && Volume.Remaining > 0 && StartConfirm(Volume, this))
                 Reset();
         }
 

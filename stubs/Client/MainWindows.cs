@@ -117,7 +117,7 @@ namespace Alritec.Framework.MainForm
             if (kind == 1)
             {
                 using (var select = new Alritec.Fwkp.Fptk.Form.JSFPJSelect(kind))
-                    if (select.ShowDialog(this) == DialogResult.OK)
+                    if (Ask(select))
                         volume = select.Chosen;
                 if (volume == null)
                     return;
@@ -145,6 +145,33 @@ namespace Alritec.Framework.MainForm
             if (lastState == FormWindowState.Minimized && WindowState != FormWindowState.Minimized)
                 OnSizeChanged(e);
             base.OnActivated(e);
+        }
+
+        /// <summary>Ordinary invoices choose their volume first, special ones take the first.</summary>
+        void CancelBlank(int kind)
+        {
+            Volume volume = null;
+            if (kind == 1)
+            {
+                using (var select = new Alritec.Fwkp.Fptk.Form.JSFPJSelect(kind))
+                    if (Ask(select))
+                        volume = select.Chosen;
+            }
+            else
+                volume = Client.Stock.Find(v => v.Kind == kind && v.Remaining > 0);
+            if (volume != null)
+                using (var cancel = new Alritec.Fwkp.Fpkj.Form.FPZF.FaPiaoZuoFei_WeiKai(volume))
+                    cancel.ShowDialog(this);
+        }
+
+        void OpenCategoryCodes(object sender, EventArgs e)
+        {
+            new Alritec.Fwkp.Bmgl.Forms.BMSPFL().Show();
+        }
+
+        void OpenProducts(object sender, EventArgs e)
+        {
+            new Alritec.Fwkp.Bmgl.Forms.BMSP().Show();
         }
 
         void OpenRedRequest(object sender, EventArgs e)

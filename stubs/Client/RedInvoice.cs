@@ -25,7 +25,7 @@ namespace QuasaLor.Stubs.Client
         /// <summary>The wizard is not disposed: the plug-in may still post it a close.</summary>
         protected void OpenRedWizard(RedWizard wizard)
         {
-            if (wizard.ShowDialog(this) == DialogResult.OK)
+            if (Ask(wizard))
                 MakeRed(wizard.Blue, wizard.NoticeNo);
         }
 

@@ -129,7 +129,7 @@ namespace Alritec.Fwkp.Hzfp.Form
                     return;
                 }
                 using (var deduction = new Alritec.Fwkp.Fptk.Common.Forms.ChaE_Tax())
-                    if (deduction.ShowDialog(this) == DialogResult.OK)
+                    if (Ask(deduction))
                     {
                         balance.Checked = true;
                         Grid.SetDeduction(deduction.Deduction);
