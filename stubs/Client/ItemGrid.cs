@@ -91,7 +91,8 @@ namespace QuasaLor.Stubs.Client
         /// <summary>The cells of every row, in column order.</summary>
         public System.Collections.Generic.List<string[]> RowValues()
         {
-            return Enumerable.Range(0, Rows.Count).Select(row => Array.ConvertAll(Columns, column => Cell(row, column))).ToList();
+            var names = base.Columns.Cast<DataGridViewColumn>().Select(c => c.Name).ToArray();
+            return Enumerable.Range(0, Rows.Count).Select(row => Array.ConvertAll(names, column => Cell(row, column))).ToList();
         }
 
         public void Set(int row, string column, object value)
