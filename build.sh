@@ -9,7 +9,7 @@ if [ "${1:-}" = test ]; then
     runner=$(find "${NUGET_PACKAGES:-$HOME/.nuget/packages}/xunit.runner.console/2.9.3/tools/net48" -name xunit.console.exe)
     export MONO_IOMAP=all
     set +e
-    xvfb-run -a -s "-screen 0 1280x1024x24" tests/run-with-wm.sh mono "$runner" tests/bin/Debug/net48/QuasaLor.Tests.dll -noappdomain -parallel none | tee /tmp/quasalor-tests.log
+    timeout 1200 xvfb-run -a -s "-screen 0 1280x1024x24" mono "$runner" tests/bin/Debug/net48/QuasaLor.Tests.dll -noappdomain -parallel none | tee /tmp/quasalor-tests.log
     status=${PIPESTATUS[0]}
     set -e
     # The plain closing line: N passed, N failed.

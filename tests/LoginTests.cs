@@ -1,4 +1,6 @@
 using System;
+using System.Diagnostics;
+using System.Threading;
 using System.Windows.Forms;
 using Xunit;
 
@@ -61,22 +63,35 @@ namespace QuasaLor.Tests
         [Fact]
         public void FocusAndMinimiseOfTheMainWindowReachTheHost()
         {
-            var session = ClientSession.Start();
-            var main = Application.OpenForms["MDIMainForm"];
-            UiThread.Run(() => main.Activate());
-            using (var other = System.Diagnostics.Process.Start("xmessage", "-name other another program"))
+            // Focus and minimise need a window manager; this test alone runs one.
+            using (var windowManager = Process.Start("openbox"))
             {
-                System.Threading.Thread.Sleep(1000);
-                System.Diagnostics.Process.Start("xdotool", "search --classname other windowactivate").WaitForExit();
-                Assert.True(session.HasEvent("104:"));
-                UiThread.Run(() => main.Activate());
-                Assert.True(session.HasEvent("103:"));
-                other.Kill();
+                try
+                {
+                    Thread.Sleep(1000);
+                    var session = ClientSession.Start();
+                    var main = Application.OpenForms["MDIMainForm"];
+                    UiThread.Run(() => main.Activate());
+                    using (var other = Process.Start("xmessage", "-name other another program"))
+                    {
+                        Thread.Sleep(1000);
+                        Process.Start("xdotool", "search --classname other windowactivate").WaitForExit();
+                        Assert.True(session.HasEvent("104:"));
+                        UiThread.Run(() => main.Activate());
+                        Assert.True(session.HasEvent("103:"));
+                        other.Kill();
+                    }
+                    UiThread.Run(() => main.WindowState = FormWindowState.Minimized);
+                    Assert.True(session.HasEvent("105:"));
+                    UiThread.Run(() => main.WindowState = FormWindowState.Normal);
+                    Assert.True(session.HasEvent("106:"));
+                }
+                finally
+                {
+                    windowManager.Kill();
+                    windowManager.WaitForExit();
+                }
             }
-            UiThread.Run(() => main.WindowState = FormWindowState.Minimized);
-            Assert.True(session.HasEvent("105:"));
-            UiThread.Run(() => main.WindowState = FormWindowState.Normal);
-            Assert.True(session.HasEvent("106:"));
         }
     }
 }
