@@ -116,6 +116,9 @@ namespace Alritec.Fwkp.Bmgl.Forms
             foreach (var column in new[] { "MC", "GGXH", "JLDW", "SPFL", "YHZC", "YHZCMC" })
                 grid.Columns.Add(column, column);
             var key = new ToolStripTextBox { Name = "textBoxWaitKey" };
+            // Under Mono the finalizer of a ToolStripTextBox lays out a tool strip that is gone
+            // and throws on the finalizer thread; the window's disposal is enough.
+            GC.SuppressFinalize(key);
             var total = Add<Label>(this, "lblTotal");
             key.TextChanged += (s, e) =>
             {

@@ -128,7 +128,9 @@ namespace Alritec.Fwkp.Bmgl.Forms
             var right = split.Controls[1];
             Nest(right, "alritecDataGrid1").Controls.Add(grid);
             var tools = new ToolStrip { Name = "toolStrip1" };
-            tools.Items.Add(new ToolStripTextBox { Name = "textBoxWaitKey" });
+            var key = new ToolStripTextBox { Name = "textBoxWaitKey" };
+            GC.SuppressFinalize(key); // see BMSPSelect
+            tools.Items.Add(key);
             tools.Items.Add("增加", null, (s, e) => AddProduct());
             right.Controls.Add(tools);
             ShowProducts();
