@@ -115,6 +115,15 @@ namespace QuasaLor.Stubs.Client
             return dialog.ShowDialog(this) == DialogResult.OK && !IsDisposed;
         }
 
+        /// <summary>Runs the action on the control's thread and returns when it is done.</summary>
+        internal static void OnUiNow(Control control, MethodInvoker action)
+        {
+            if (control.InvokeRequired)
+                control.Invoke(action);
+            else
+                action();
+        }
+
         /// <summary>Runs the action on the UI thread, later when called from another thread.</summary>
         protected void OnUi(Action action)
         {

@@ -15,13 +15,7 @@ namespace QuasaLor.Stubs.Client
         public override string Text
         {
             get { return base.Text; }
-            set
-            {
-                if (InvokeRequired)
-                    Invoke((MethodInvoker)delegate { base.Text = value; });
-                else
-                    base.Text = value;
-            }
+            set { ClientForm.OnUiNow(this, () => base.Text = value); }
         }
     }
 

@@ -25,12 +25,8 @@ namespace Alritec.Framework.Login
                 set
                 {
                     int index = Items.IndexOf(value);
-                    if (index < 0)
-                        return;
-                    if (InvokeRequired)
-                        Invoke((MethodInvoker)delegate { SelectedIndex = index; });
-                    else
-                        SelectedIndex = index;
+                    if (index >= 0)
+                        OnUiNow(this, () => SelectedIndex = index);
                 }
             }
         }
@@ -108,26 +104,25 @@ namespace Alritec.Framework.MainForm
         }
 
         /// <summary>
-        /// Ordinary invoices go through the volume selector; other kinds take their first volume
-        /// with invoices left. Both then ask for the number to start from.
+        /// Ordinary invoices choose their volume in the selector (null when it is closed); other
+        /// kinds take their first volume with invoices left.
         /// </summary>
+        Volume ChooseVolume(int kind)
+        {
+            if (kind != 1)
+                return Client.Stock.Find(v => v.Kind == kind && v.Remaining > 0);
+            using (var select = new Alritec.Fwkp.Fptk.Form.JSFPJSelect(kind))
+                return Ask(select) ? select.Chosen : null;
+        }
+
+        /// <summary>Opens the invoice form from the number to start from.</summary>
         void OpenInvoice(int kind)
         {
-            Volume volume = null;
-            if (kind == 1)
-            {
-                using (var select = new Alritec.Fwkp.Fptk.Form.JSFPJSelect(kind))
-                    if (Ask(select))
-                        volume = select.Chosen;
-                if (volume == null)
-                    return;
-            }
-            else
-                volume = Client.Stock.Find(v => v.Kind == kind && v.Remaining > 0);
-            if (volume == null)
-                Client.ShowMessage("错误", "没有可用的发票，请先领购发票！", this);
-            else
+            var volume = ChooseVolume(kind);
+            if (volume != null)
                 InvoiceFormBase.Open(kind, volume, this);
+            else if (kind != 1)
+                Client.ShowMessage("错误", "没有可用的发票，请先领购发票！", this);
         }
 
         // Under Mono a window coming back from the task bar changes no size, so SizeChanged, which
@@ -147,18 +142,9 @@ namespace Alritec.Framework.MainForm
             base.OnActivated(e);
         }
 
-        /// <summary>Ordinary invoices choose their volume first, special ones take the first.</summary>
         void CancelBlank(int kind)
         {
-            Volume volume = null;
-            if (kind == 1)
-            {
-                using (var select = new Alritec.Fwkp.Fptk.Form.JSFPJSelect(kind))
-                    if (Ask(select))
-                        volume = select.Chosen;
-            }
-            else
-                volume = Client.Stock.Find(v => v.Kind == kind && v.Remaining > 0);
+            var volume = ChooseVolume(kind);
             if (volume != null)
                 using (var cancel = new Alritec.Fwkp.Fpkj.Form.FPZF.FaPiaoZuoFei_WeiKai(volume))
                     cancel.ShowDialog(this);

@@ -15,25 +15,13 @@ namespace QuasaLor.Stubs.Client
         public override int SelectedIndex
         {
             get { return base.SelectedIndex; }
-            set
-            {
-                if (InvokeRequired)
-                    Invoke((MethodInvoker)delegate { base.SelectedIndex = value; });
-                else
-                    base.SelectedIndex = value;
-            }
+            set { ClientForm.OnUiNow(this, () => base.SelectedIndex = value); }
         }
 
         public override string Text
         {
             get { return base.Text; }
-            set
-            {
-                if (InvokeRequired)
-                    Invoke((MethodInvoker)delegate { base.Text = value; });
-                else
-                    base.Text = value;
-            }
+            set { ClientForm.OnUiNow(this, () => base.Text = value); }
         }
     }
 

@@ -68,14 +68,12 @@ namespace Alritec.Fwkp.Hzfp.Form
         /// <summary>The plug-in clicks the reasons from a worker thread: the states follow at once.</summary>
         void Update(object sender, EventArgs e)
         {
-            if (InvokeRequired)
+            OnUiNow(this, () =>
             {
-                Invoke((EventHandler)Update, sender, e);
-                return;
-            }
-            code.Enabled = number.Enabled = next.Enabled = NeedsBlue;
-            ok.Enabled = !NeedsBlue && (seller.Checked || deducted.Checked || (undeducted.Checked && reasons.Any(r => r.Checked)));
-            info.Text = ok.Enabled ? string.Empty : NeedsBlue ? "请填写对应蓝字发票代码号码。" : "请选择申请原因。";
+                code.Enabled = number.Enabled = next.Enabled = NeedsBlue;
+                ok.Enabled = !NeedsBlue && (seller.Checked || deducted.Checked || (undeducted.Checked && reasons.Any(r => r.Checked)));
+                info.Text = ok.Enabled ? string.Empty : NeedsBlue ? "请填写对应蓝字发票代码号码。" : "请选择申请原因。";
+            });
         }
 
         void LookUp()
