@@ -69,7 +69,7 @@ namespace QuasaLor.Stubs.Client
             Tool("增行", (s, e) => OnAddRow());
             Tool("减行", (s, e) => Grid.DeleteRow());
             Tool("折扣", (s, e) => Discount(Grid));
-            Tools.Items.Add(new ToolStripButton("红字", null, OnRed));
+            Tool("红字", OnRed);
             Tool("打印", (s, e) => Issue()).Name = "tool_print";
             Loader.ManualImport = new ToolStripMenuItem("导入", null, OnManualImport) { Name = "tool_manualImport" };
             ShowNumber();
