@@ -193,7 +193,7 @@ namespace QuasaLor.Stubs.Client
                     int row = Grid.Rows.Count - 1;
                     for (int c = 0; c < 7; c++)
                         if (f[c] != "")
-                            Grid.Set(row, new[] { "SPMC", "GGXH", "JLDW", "DJ", "SL", "JE", "SLV" }[c], f[c]);
+                            Grid.Set(row, ItemGrid.Columns[c], f[c]);
                 }
             }
         }

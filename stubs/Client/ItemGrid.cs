@@ -51,11 +51,7 @@ namespace QuasaLor.Stubs.Client
                 base.Columns.Add(new DataGridViewColumn(new PlainCell()) { Name = column, HeaderText = column });
             var rateList = new ComboBox { Name = "SLCB", DropDownStyle = ComboBoxStyle.DropDownList };
             rateList.Items.AddRange(Rates);
-            rateList.SelectedIndexChanged += (s, e) =>
-            {
-                if (CurrentCell != null && CurrentCell.OwningColumn.Name == "SLV" && rateList.SelectedItem != null)
-                    CurrentCell.Value = rateList.SelectedItem.ToString();
-            };
+            rateList.SelectedIndexChanged += (s, e) => TakeRate(rateList.SelectedItem);
             NameEditor.MouseDoubleClick += (s, e) => SelectProduct();
             NameEditor.TextChanged += (s, e) =>
             {
@@ -66,6 +62,13 @@ namespace QuasaLor.Stubs.Client
             Controls.Add(NameEditor);
             CellValueChanged += (s, e) => { if (e.RowIndex >= 0) Compute(e.RowIndex, base.Columns[e.ColumnIndex].Name); };
             RowsRemoved += (s, e) => ShowTotals();
+        }
+
+        /// <summary>A rate chosen from a rate list becomes the current SLV cell.</summary>
+        internal void TakeRate(object rate)
+        {
+            if (CurrentCell != null && CurrentCell.OwningColumn.Name == "SLV" && rate != null)
+                CurrentCell.Value = rate.ToString();
         }
 
         internal void SelectProduct()

@@ -111,11 +111,7 @@ namespace Alritec.Fwkp.Hzfp.Form
             Grid.NameEditor.DoubleClick += (s, e) => Grid.SelectProduct();
             var rates = new ListBox { Name = "SLVLIST" };
             rates.Items.AddRange(new object[] { "13%", "9%", "6%", "5%", "3%", "0%" });
-            rates.SelectedIndexChanged += (s, e) =>
-            {
-                if (Grid.CurrentCell != null && Grid.CurrentCell.OwningColumn.Name == "SLV" && rates.SelectedItem != null)
-                    Grid.CurrentCell.Value = rates.SelectedItem.ToString();
-            };
+            rates.SelectedIndexChanged += (s, e) => Grid.TakeRate(rates.SelectedItem);
             Grid.Controls.Add(rates);
             var balance = new ToolStripButton("差额") { Name = "tool_chae" };
             balance.Click += (s, e) => OnUi(() =>
