@@ -100,8 +100,12 @@ namespace QuasaLor.Tests
             Assert.Equal(0, session.Plugin.SetBlueInvoiceInfo(1, null, levied.Code, levied.Number, false, out message));
             Assert.Equal("-3.25", Cell(form, 0, "SE"));
             Assert.Equal(80479316, session.Plugin.FillInvoiceInfo(RedInfo(session, 1), false, out message));
+            // Under balance levy with no items, the red invoice keeps the rows it was given.
+            Assert.Equal(0, session.Plugin.FillInvoiceInfo(RedInfo(session, 1, 1), false, out message));
             Assert.Equal(0, session.Plugin.MakeInvoice(false, false, out message));
-            Assert.Same(levied, Client.Issued.Last().Blue);
+            var red = Client.Issued.Last();
+            Assert.Same(levied, red.Blue);
+            Assert.Equal(new double?[] { -30, -3.25, 5 }, new[] { red.Amount, red.Tax, red.Deduction });
         }
 
         static Form OpenRequest()
