@@ -98,15 +98,18 @@ namespace QuasaLor.Tests
             Line(invoice, "纸", "", "10", "300", "9%", 1);
             Line(invoice, "墨水", "25", "", "100", "6%", 2);
             Line(invoice, "服务", "", "", "50", "3%", 3);
+            Line(invoice, "运输", "", "", "100", "3%", 3);
             Assert.Equal(0, plugin.FillInvoiceInfo(invoice, false, out message));
 
             Assert.Equal(new[] { "钢笔", "10", "3", "30.00", "13%", "3.90" }, new[] { "SPMC", "DJ", "SL", "JE", "SLV", "SE" }.Select(c => Cell(form, 0, c)));
             Assert.Equal(new[] { "30", "10", "300", "27.00" }, new[] { "DJ", "SL", "JE", "SE" }.Select(c => Cell(form, 1, c)));
             Assert.Equal(new[] { "25", "4", "100", "6.00" }, new[] { "DJ", "SL", "JE", "SE" }.Select(c => Cell(form, 2, c)));
             Assert.Equal(new[] { "50", "1.50" }, new[] { "JE", "SE" }.Select(c => Cell(form, 3, c)));
+            // A row at the rate of the row before takes it too.
+            Assert.Equal(new[] { "100", "3%", "3.00" }, new[] { "JE", "SLV", "SE" }.Select(c => Cell(form, 4, c)));
             Assert.Equal("合同 A-1", Field(form, "txt_bz"));
             Assert.Equal("复核人", Field(form, "com_fhr"));
-            Assert.Equal("￥518.40", Field(form, "lab_hj_jshj"));
+            Assert.Equal("￥621.40", Field(form, "lab_hj_jshj"));
 
             // Tax-inclusive prices: the toggle follows Hsjbz and the tax is split out.
             invoice.GetCommoditys().Clear();

@@ -52,6 +52,7 @@ namespace QuasaLor.Stubs.Client
             var rateList = new ComboBox { Name = "SLCB", DropDownStyle = ComboBoxStyle.DropDownList };
             rateList.Items.AddRange(Rates);
             rateList.SelectedIndexChanged += (s, e) => TakeRate(rateList.SelectedItem);
+            ShowRateOnEntry(rateList, rateList.Items);
             NameEditor.MouseDoubleClick += (s, e) => SelectProduct();
             NameEditor.TextChanged += (s, e) =>
             {
@@ -69,6 +70,19 @@ namespace QuasaLor.Stubs.Client
         {
             if (CurrentCell != null && CurrentCell.OwningColumn.Name == "SLV" && rate != null)
                 CurrentCell.Value = rate.ToString();
+        }
+
+        /// <summary>
+        /// As a client's in-cell rate editor, the rate list shows the rate of the SLV cell entered,
+        /// so any rate picked, the cell's own or another, goes into that cell.
+        /// </summary>
+        internal void ShowRateOnEntry(ListControl list, System.Collections.IList rates)
+        {
+            CurrentCellChanged += (s, e) =>
+            {
+                if (CurrentCell != null && CurrentCell.OwningColumn.Name == "SLV")
+                    list.SelectedIndex = rates.IndexOf(CurrentCell.Value);
+            };
         }
 
         internal void SelectProduct()

@@ -112,6 +112,7 @@ namespace Alritec.Fwkp.Hzfp.Form
             var rates = new ListBox { Name = "SLVLIST" };
             rates.Items.AddRange(new object[] { "13%", "9%", "6%", "5%", "3%", "0%" });
             rates.SelectedIndexChanged += (s, e) => Grid.TakeRate(rates.SelectedItem);
+            Grid.ShowRateOnEntry(rates, rates.Items);
             Grid.Controls.Add(rates);
             var balance = new ToolStripButton("差额") { Name = "tool_chae" };
             balance.Click += (s, e) => OnUi(() =>
