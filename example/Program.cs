@@ -259,6 +259,7 @@ static class Program
             var invoice = plugin.NewInvoiceInfo();
             invoice.SetFplx(kind);
             invoice.SetIsRed(true);
+            invoice.SetZsfs(blue.Deduction.HasValue ? 1 : 0);
             invoice.SetBz("退货");
             result = plugin.FillInvoiceInfo(invoice, false, out message);
             Console.WriteLine("FillInvoiceInfo: {0} {1}", result, message);
