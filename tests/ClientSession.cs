@@ -106,12 +106,15 @@ namespace QuasaLor.Tests
 
         /// <summary>
         /// Waits until the client's modal windows have gone, as a user waits for a box to close
-        /// before trying again (the other windows are disabled while one is open).
+        /// before trying again (the other windows are disabled while one is open). Then it waits a
+        /// moment more for the click that opened the last one to return: the plug-in signals that
+        /// end, and a call begun before it would take the signal for its own.
         /// </summary>
         public static void WaitForModalsToClose()
         {
             for (int i = 0; i < 100 && Application.OpenForms.Cast<Form>().Any(f => f.Modal || !f.Enabled); i++)
                 Thread.Sleep(50);
+            Thread.Sleep(100);
         }
 
         /// <summary>Opens the invoice form of the kind through the plug-in, checking that it opened.</summary>

@@ -71,12 +71,14 @@ namespace QuasaLor.Tests
                 new object[] { added.MC, added.GGXH, added.JLDW, added.SPFL, added.SLV, added.HSJBZ, added.YHZC, added.DJ });
 
             // A given code, a tax-free product with its policy, and the reduced rate.
+            ClientSession.WaitForModalsToClose();
             var book = Product(session, "01", "0150", "图书", "0%");
             book.SetXsyhbz(true);
             book.SetYhsm("免税");
             Assert.Equal(0, session.Plugin.AddCommodity(book, out code, out message));
             Assert.Equal("0150", code);
             Assert.Equal(new[] { "免税", "免税" }, new[] { Client.Products.Last().SLV, Client.Products.Last().YHZCMC });
+            ClientSession.WaitForModalsToClose();
             Assert.Equal(0, session.Plugin.AddCommodity(Product(session, "", "", "旧车", "1.5%"), out code, out message));
             Assert.Equal("减按1.5%计算", Client.Products.Single(p => p.BM == code).SLV);
         }

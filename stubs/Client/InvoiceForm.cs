@@ -19,6 +19,20 @@ namespace QuasaLor.Stubs.Client
         }
     }
 
+    /// <summary>
+    /// A tool button the plug-in may click from a worker thread: the click runs on the UI thread,
+    /// as Mono's click walks the tool strip's items, which the UI thread may be laying out.
+    /// </summary>
+    public class UiToolStripButton : ToolStripButton
+    {
+        public UiToolStripButton(string text, EventHandler click) : base(text, null, click) { }
+
+        protected override void OnClick(EventArgs e)
+        {
+            ClientForm.OnUiNow(Owner, () => base.OnClick(e));
+        }
+    }
+
     /// <summary>The form's loader control; GetControlByName gives the manual import item.</summary>
     public class XmlComponentLoader : Panel
     {

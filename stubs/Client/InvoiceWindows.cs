@@ -61,7 +61,7 @@ namespace Alritec.Fwkp.Fptk.Form
                 if (volume.Kind == kind && volume.Remaining > 0)
                     grid.Rows[grid.Rows.Add(volume.Code, volume.NextNumber, volume.Remaining.ToString())].Tag = volume;
             var tools = new ToolStrip { Name = "toolStrip1" };
-            tools.Items.Add("选择", null, (s, e) => OnUi(() =>
+            tools.Items.Add(new UiToolStripButton("选择", (s, e) =>
             {
                 if (grid.CurrentRow == null)
                     return;
