@@ -1,7 +1,7 @@
 /*
  * Stand-in for the desktop invoicing client that QuasaLor.dll drives (the host program, which
  * these machines lack). It has the windows, type names, Names and control paths that the
- * plug-in's code expects (listed in each window's doc comment here) and just enough behaviour that each job
+ * plug-in's code expects (see the windows' doc comments) and just enough behaviour that each job
  * reaches a real result computed from its input. Its data lives in memory and is set up by the
  * tests or the example. Windows Forms under Mono does not forgive everything Windows does: the
  * plug-in clicks and sets values from worker threads, so the handlers here move their work onto
