@@ -132,6 +132,7 @@ namespace QuasaLor
                         // A 50 ms gap between scans keeps the polling loop from using a full CPU
                         // core.
                         Thread.Sleep(50);//没有找到消息框，50毫秒后再次寻找
+                        span = System.DateTime.Now - FirstDateTime;
                     }
                 }
             }

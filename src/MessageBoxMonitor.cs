@@ -86,8 +86,6 @@ namespace QuasaLor
         void FindMessageBox()
         {
             Logger.Debug("FindMessageBox, begin...");
-            Running = true;
-            Terminated = false;
             try
             {
                 DateTime StartTime = DateTime.Now;
@@ -134,6 +132,9 @@ namespace QuasaLor
             if (MonitorThread == null)
             {
                 Logger.Debug("Start, 开始开启...");
+                // Set before the thread starts, so that a Terminate called at once still stops it.
+                Running = true;
+                Terminated = false;
                 MonitorThread = new System.Threading.Thread(new System.Threading.ThreadStart(FindMessageBox));
                 MonitorThread.Start();
                 Logger.Debug("Start, 开启结束.");

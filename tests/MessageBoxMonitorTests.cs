@@ -48,6 +48,17 @@ namespace QuasaLor.Tests
             Thread.Sleep(800);
             monitor.Terminate();
             Assert.Equal(0, user.Calls);
+
+            // Terminate right after Start, before the thread has run, still ends the polling: a
+            // box shown afterwards is left alone until the monitor is started again.
+            monitor = new MessageBoxMonitor(user, 0, true);
+            monitor.Start();
+            monitor.Terminate();
+            UiThread.Post(() => MessageBox.Show("稍后的消息框", "提示"));
+            Assert.False(user.Used.WaitOne(1000));
+            monitor.Start();
+            Assert.True(user.Used.WaitOne(10000));
+            monitor.Terminate();
         }
     }
 }
