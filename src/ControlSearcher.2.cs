@@ -385,9 +385,9 @@ namespace QuasaLor
                         lstOfItm.Add(itm);
 
                         // ToolStripDropDownButton, ToolStripMenuItem and ToolStripSplitButton all
-                        // derive from ToolStripDropDownItem, so each of them is expanded in this
-                        // block.
-                        if (itm is ToolStripDropDownItem)
+                        // derive from ToolStripDropDownItem; split buttons are expanded in the next
+                        // block instead, so that their items are listed once.
+                        if (itm is ToolStripDropDownItem && !(itm is ToolStripSplitButton))
                         {
                             ToolStripDropDownItem tsddi = itm as ToolStripDropDownItem;
                             foreach (ToolStripItem tsi in tsddi.DropDownItems)
@@ -437,7 +437,7 @@ namespace QuasaLor
             foreach (ToolStripItem tw in toolBar.Items)
             {
                 lstOfItm.Add(tw);
-                if (tw is ToolStripDropDownItem)
+                if (tw is ToolStripDropDownItem && !(tw is ToolStripSplitButton))
                 {
                     ToolStripDropDownItem tsddi = tw as ToolStripDropDownItem;
                     foreach (ToolStripItem tsi in tsddi.DropDownItems)

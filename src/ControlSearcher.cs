@@ -356,7 +356,7 @@ namespace QuasaLor
 
                         // The top-level item was already added above, so only its children are
                         // expanded here, with nested menus handed to EnumMenuItemChilds.
-                        if (tsi is ToolStripDropDownItem)
+                        if (tsi is ToolStripDropDownItem && !(tsi is ToolStripSplitButton))
                         {
                             ToolStripDropDownItem tmpTDDI = tsi as ToolStripDropDownItem;
                             foreach (var item in tmpTDDI.DropDownItems)
@@ -411,7 +411,7 @@ namespace QuasaLor
             {
                 lstOfToolItm.Add(tsi);
 
-                if (tsi is ToolStripDropDownItem)
+                if (tsi is ToolStripDropDownItem && !(tsi is ToolStripSplitButton))
                 {
                     ToolStripDropDownItem tmpTDDI = tsi as ToolStripDropDownItem;
                     foreach (var item in tmpTDDI.DropDownItems)
