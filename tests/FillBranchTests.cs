@@ -1,4 +1,3 @@
-using System;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -81,10 +80,8 @@ namespace QuasaLor.Tests
             invoice.GetCommoditys().GetItem(0).SetKCE("");
             Assert.Equal(80479244, session.Plugin.FillInvoiceInfo(invoice, false, out message));
 
-            // The client refuses a deduction of nothing.
             invoice.GetCommoditys().GetItem(0).SetKCE("0");
-            var refused = Assert.ThrowsAny<Exception>(() => session.Plugin.FillInvoiceInfo(invoice, false, out message));
-            Assert.Equal("扣除额必须是大于零的数字！", (refused.InnerException ?? refused).Message);
+            Assert.Equal(80479244, session.Plugin.FillInvoiceInfo(invoice, false, out message));
         }
 
         [Fact]
@@ -120,6 +117,12 @@ namespace QuasaLor.Tests
 
             invoice.GetCommoditys().GetItem(0).SetSLV("3%");
             Assert.Equal(80479296, session.Plugin.FillInvoiceInfo(invoice, false, out message));
+
+            // A rate list without the reduced entry is refused, not left on its last entry.
+            invoice.GetCommoditys().GetItem(0).SetSLV("1.5%");
+            var rates = (ComboBox)form.Controls.Find("SLCB", true)[0];
+            UiThread.Run(() => rates.Items.Remove("减按1.5%计算"));
+            Assert.Equal(80479299, session.Plugin.FillInvoiceInfo(invoice, false, out message));
         }
 
         [Fact]

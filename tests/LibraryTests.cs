@@ -1,5 +1,7 @@
 using System;
 using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
 using QuasaLor.Stubs.Client;
 using Xunit;
 
@@ -96,6 +98,17 @@ namespace QuasaLor.Tests
             Client.Products.Add(new Product { BM = "01", MC = "文具", GGXH = "A4" });
             Assert.NotEqual(0, session.Plugin.AddCommodity(Product(session, "", "01", "纸", "13%"), out code, out message));
             Assert.Equal("商品编码[01]已存在！", message);
+
+            // When 增加 opens no edit window, the failure is reported; the last call's closed
+            // window is not filled again.
+            ClientSession.WaitForModalsToClose();
+            var add = ((ToolStrip)Application.OpenForms["BMSP"].Controls.Find("toolStrip1", true)[0]).Items.Cast<ToolStripItem>().Single(i => i.Text == "增加");
+            UiThread.Run(() => add.Enabled = false);
+            var result = 0;
+            var call = new Thread(() => result = session.Plugin.AddCommodity(Product(session, "", "", "纸", "13%"), out code, out message)) { IsBackground = true };
+            call.Start();
+            Assert.True(call.Join(15000), "the add call hung");
+            Assert.Equal(80479297, result);
         }
     }
 }

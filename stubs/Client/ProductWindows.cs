@@ -119,7 +119,7 @@ namespace Alritec.Fwkp.Bmgl.Forms
             var key = new ToolStripTextBox { Name = "textBoxWaitKey" };
             GC.SuppressFinalize(key); // see BMSPSelect
             tools.Items.Add(key);
-            tools.Items.Add("增加", null, (s, e) => AddProduct());
+            tools.Items.Add("增加", null, WhenEnabled((s, e) => AddProduct()));
             right.Controls.Add(tools);
             ShowProducts();
         }
