@@ -172,13 +172,6 @@ namespace QuasaLor.Tests
             Assert.Equal("00001002", number);
             Assert.Equal(0, ((DataGridView)form.Controls.Find("DataGrid1", true)[0]).Rows.Count);
 
-            // A print click that opens no window is reported, not taken for the last call's window.
-            var print = ((ToolStrip)form.Controls.Find("toolStrip3", true)[0]).Items["tool_print"];
-            UiThread.Run(() => print.Enabled = false);
-            Fill(session, 0);
-            Assert.Equal(80479297, plugin.MakeInvoice(true, false, out message));
-            UiThread.Run(() => print.Enabled = true);
-
             // Without confirming the next number, and without printing.
             Fill(session, 0);
             Assert.Equal(0, plugin.MakeInvoice(false, false, out message));

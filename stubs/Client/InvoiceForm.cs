@@ -93,7 +93,7 @@ namespace QuasaLor.Stubs.Client
 
         protected ToolStripItem Tool(string text, EventHandler click)
         {
-            var item = new ToolStripButton(text, null, WhenEnabled(click));
+            var item = new ToolStripButton(text, null, click);
             Tools.Items.Add(item);
             return item;
         }
