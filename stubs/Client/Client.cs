@@ -133,15 +133,6 @@ namespace QuasaLor.Stubs.Client
                 action();
         }
 
-        /// <summary>
-        /// A tool item's click that does nothing while the item is disabled, as on Windows: Mono's
-        /// PerformClick clicks a disabled item too.
-        /// </summary>
-        internal static EventHandler WhenEnabled(EventHandler click)
-        {
-            return (s, e) => { if (((ToolStripItem)s).Enabled) click(s, e); };
-        }
-
         /// <summary>Adds a chain of nested panels with the given names and returns the last.</summary>
         internal static Control Nest(Control parent, params string[] names)
         {

@@ -119,7 +119,8 @@ namespace Alritec.Fwkp.Bmgl.Forms
             var key = new ToolStripTextBox { Name = "textBoxWaitKey" };
             GC.SuppressFinalize(key); // see BMSPSelect
             tools.Items.Add(key);
-            tools.Items.Add("增加", null, WhenEnabled((s, e) => AddProduct()));
+            // Does nothing while disabled, as on Windows: Mono's PerformClick clicks a disabled item.
+            tools.Items.Add("增加", null, (s, e) => { if (((ToolStripItem)s).Enabled) AddProduct(); });
             right.Controls.Add(tools);
             ShowProducts();
         }
