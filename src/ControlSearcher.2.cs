@@ -483,7 +483,7 @@ namespace QuasaLor
         /// <param name="desp"></param>
         /// <param name="throwException"></param>
         /// <returns></returns>
-        public ToolStripItem FindStipItem(List<ToolStripItem> lstOfToolItm,
+        public ToolStripItem FindStripItem(List<ToolStripItem> lstOfToolItm,
             string className, string name, string text, string desp, bool throwException)
         {
             ToolStripItem item = null;

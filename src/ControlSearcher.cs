@@ -4,7 +4,7 @@
  * constructor walks the whole control tree once and keeps that flattened list. FindControl and the
  * typed Find* wrappers search only this snapshot, so controls added after construction are never
  * seen. Tool-strip and menu items are not controls, so EnumAllToolItems, EnumToolItems or
- * EnumMenuItems first flatten them into a list, which is then passed to FindStipItem. In every
+ * EnumMenuItems first flatten them into a list, which is then passed to FindStripItem. In every
  * search the first entry in list order that passes all given filters wins.
  */
 using System;
@@ -456,7 +456,7 @@ namespace QuasaLor
         /// non-blank className, name or text must match exactly, and the first match in list order
         /// is returned.
         /// </summary>
-        public ToolStripItem FindStipItem(List<ToolStripItem> lstOfToolItm, string className, string name, string text, string desp, bool throwException)
+        public ToolStripItem FindStripItem(List<ToolStripItem> lstOfToolItm, string className, string name, string text, string desp, bool throwException)
         {
             ToolStripItem tsi = null;
             bool matchFlag = false;
