@@ -65,7 +65,7 @@ namespace QuasaLor
             foreach (Control c1 in lstOfCtrl)
             {
                 bFound = true;
-                if (className != string.Empty && className.Trim().Length > 0)
+                if (className.Trim().Length > 0)
                 {
                     // Compares the exact runtime type name, such as "System.Windows.Forms.Button",
                     // so a control of a derived class does not match its base class name. The
@@ -76,7 +76,7 @@ namespace QuasaLor
                         continue;
                     }
                 }
-                if (name != string.Empty && name.Trim().Length > 0)
+                if (name.Trim().Length > 0)
                 {
                     if (string.Compare(c1.Name, name) != 0)
                     {
@@ -84,7 +84,7 @@ namespace QuasaLor
                         continue;
                     }
                 }
-                if (text != string.Empty && text.Trim().Length > 0)
+                if (text.Trim().Length > 0)
                 {
                     if (string.Compare(c1.Text, text) != 0)
                     {
@@ -491,7 +491,7 @@ namespace QuasaLor
             foreach (ToolStripItem itm in lstOfToolItm)
             {
                 bFound = true;
-                if (className != string.Empty && className.Trim().Length > 0)
+                if (className.Trim().Length > 0)
                 {
                     // The exact type name must match, such as
                     // "System.Windows.Forms.ToolStripMenuItem".
@@ -501,7 +501,7 @@ namespace QuasaLor
                         continue;
                     }
                 }
-                if (name != string.Empty && name.Trim().Length > 0)
+                if (name.Trim().Length > 0)
                 {
                     if (string.Compare(itm.Name, name) != 0)
                     {
@@ -509,7 +509,7 @@ namespace QuasaLor
                         continue;
                     }
                 }
-                if (text != string.Empty && text.Trim().Length > 0)
+                if (text.Trim().Length > 0)
                 {
                     if (string.Compare(itm.Text, text) != 0)
                     {

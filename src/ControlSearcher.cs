@@ -283,17 +283,17 @@ namespace QuasaLor
                 // Unlike FindControl, a filter is skipped only when null or empty. A
                 // whitespace-only filter is compared as given, and CompareTo is case-sensitive as
                 // well.
-                if (null != ctrlClassName && ctrlClassName != string.Empty && ctrlClassName.Length > 0)
+                if (!string.IsNullOrEmpty(ctrlClassName))
                 {
                     if (child.GetType().FullName.CompareTo(ctrlClassName) != 0)
                         continue;
                 }
-                if (null != ctrlName && ctrlName != string.Empty && ctrlName.Length > 0)
+                if (!string.IsNullOrEmpty(ctrlName))
                 {
                     if (child.Name.CompareTo(ctrlName) != 0)
                         continue;
                 }
-                if (null != ctrlText && ctrlText != string.Empty && ctrlText.Length > 0)
+                if (!string.IsNullOrEmpty(ctrlText))
                 {
                     if (child.Text.CompareTo(ctrlText) != 0)
                         continue;
