@@ -121,9 +121,7 @@ namespace QuasaLor
         /// </summary>
         public Control FindControl(string ctrlClassName, string ctrlName, string ctrlText, string ctrlDesp)
         {
-            Control ctrl = null;
-
-            ctrl = FindControl(ctrlClassName, ctrlName, ctrlText);
+            Control ctrl = FindControl(ctrlClassName, ctrlName, ctrlText);
 
             if (null == ctrl)
             {
@@ -359,10 +357,8 @@ namespace QuasaLor
                         if (tsi is ToolStripDropDownItem && !(tsi is ToolStripSplitButton))
                         {
                             ToolStripDropDownItem tmpTDDI = tsi as ToolStripDropDownItem;
-                            foreach (var item in tmpTDDI.DropDownItems)
+                            foreach (ToolStripItem childTSI in tmpTDDI.DropDownItems)
                             {
-                                ToolStripItem childTSI = (ToolStripItem)item;
-
                                 if (childTSI is ToolStripMenuItem)
                                 {
                                     EnumMenuItemChilds(childTSI as ToolStripMenuItem, lstOfToolItm);
@@ -377,10 +373,8 @@ namespace QuasaLor
                         if (tsi is ToolStripSplitButton)
                         {
                             ToolStripSplitButton tmpTSB = tsi as ToolStripSplitButton;
-                            foreach (var item in tmpTSB.DropDownItems)
+                            foreach (ToolStripItem childTSI in tmpTSB.DropDownItems)
                             {
-                                ToolStripItem childTSI = (ToolStripItem)item;
-
                                 if (childTSI is ToolStripMenuItem)
                                 {
                                     EnumMenuItemChilds(childTSI as ToolStripMenuItem, lstOfToolItm);
@@ -414,10 +408,8 @@ namespace QuasaLor
                 if (tsi is ToolStripDropDownItem && !(tsi is ToolStripSplitButton))
                 {
                     ToolStripDropDownItem tmpTDDI = tsi as ToolStripDropDownItem;
-                    foreach (var item in tmpTDDI.DropDownItems)
+                    foreach (ToolStripItem childTSI in tmpTDDI.DropDownItems)
                     {
-                        ToolStripItem childTSI = (ToolStripItem)item;
-
                         if (childTSI is ToolStripMenuItem)
                         {
                             EnumMenuItemChilds(childTSI as ToolStripMenuItem, lstOfToolItm);
@@ -432,10 +424,8 @@ namespace QuasaLor
                 if (tsi is ToolStripSplitButton)
                 {
                     ToolStripSplitButton tmpTSB = tsi as ToolStripSplitButton;
-                    foreach (var item in tmpTSB.DropDownItems)
+                    foreach (ToolStripItem childTSI in tmpTSB.DropDownItems)
                     {
-                        ToolStripItem childTSI = (ToolStripItem)item;
-
                         if (childTSI is ToolStripMenuItem)
                         {
                             EnumMenuItemChilds(childTSI as ToolStripMenuItem, lstOfToolItm);
